@@ -1,0 +1,50 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class N5Spell : LsState<N5Spell.ae>
+{
+
+	public enum ae
+	{
+		READY,
+		ACTIVE,
+		END,
+		DEACTIVE,
+	}
+
+	public enum Type
+	{
+		THUNDER,
+		FIREBALL,
+		END,
+	}
+
+	public Type typeSpell;
+	[HideInInspector]
+	public bool onActive;
+	public float duration = 2f;
+
+	public void StartSpell()
+	{
+		// Repeated starts while active are ignored, so a running spell is never restarted.
+		if (onActive)
+			return;
+		// Stale state coroutines are stopped before entering READY.
+		StopAllCoroutines();
+		Goto(ae.READY);
+	}
+
+	public void Cancel()
+	{
+		SetNextState(ae.DEACTIVE);
+	
+	}
+
+	private IEnumerator DEACTIVE_STATE()
+	{
+		onActive = false;
+		yield return null;
+	}
+}
