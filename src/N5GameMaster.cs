@@ -628,9 +628,9 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 		StartCoroutine(CoroutineMsg(imageMsgNice, 0.5f));
 	}
 	//-------------------------------
-    void EVENT_PLAYER_STATE(N5UnitPlayer.ah inState)
+    void EVENT_PLAYER_STATE(N5UnitPlayer.PLAYERSTATE inState)
 	{
-		if(inState == N5UnitPlayer.ah.IDLE)
+		if(inState == N5UnitPlayer.PLAYERSTATE.IDLE)
 		{
 			if(buttonAd.interactable == false && haveAdWatch && LsAdHelper.Static.IsThereAds())
 			{
@@ -641,7 +641,7 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 				imageAdWatchRewardBG.color = new Color(1f, 1f, 1f, 1f);
 			}
 		}
-		if(inState == N5UnitPlayer.ah.AIM)
+		if(inState == N5UnitPlayer.PLAYERSTATE.AIM)
 		{
 			// Starting an aim always disables the ad button, so an ad cannot be opened in the
 			// middle of an attack.
@@ -1085,8 +1085,8 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 		haveAdWatch	= false;
 		watchAdCount = 0;
 
-		SetGoldWithScaling(N5Inven.Static.GetSpellCostThunder(currentStage), textSkill1);
 		currentStage = N5SceneManager.Static.startStage;
+		SetGoldWithScaling(N5Inven.Static.GetSpellCostThunder(currentStage), textSkill1);
 		textStage.text = currentStage.ToString();
 		textBest.text = N5Application.Static.saveData.maxStage.ToString();
 		// "?" stays until a reward is calculated when the boss ad icon lands or the tip offers an
@@ -1214,20 +1214,20 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 		// Thunder needs a living monster, enough gold, an idle player, an attacking enemy force
 		// and an unused stage charge.
 		return enemyForce.IsThereAnyMonster() && N5Inven.Static.gold >= N5Inven.Static.GetSpellCostThunder(currentStage)
-			&& playerScript.GetState() == N5UnitPlayer.ah.IDLE && enemyForce.GetState() == N5EnemyForce.k.ATTACK && canPlayThunderStage;
+			&& playerScript.GetState() == N5UnitPlayer.PLAYERSTATE.IDLE && enemyForce.GetState() == N5EnemyForce.k.ATTACK && canPlayThunderStage;
 	}
 
 	//-------------------------------
 	bool CanSpellThunderState()
 	{
-		return playerScript.GetState() == N5UnitPlayer.ah.IDLE && enemyForce.GetState() == N5EnemyForce.k.ATTACK;
+		return playerScript.GetState() == N5UnitPlayer.PLAYERSTATE.IDLE && enemyForce.GetState() == N5EnemyForce.k.ATTACK;
 	}
 
 	//-------------------------------
 	bool CanSpellFireball()
 	{
 		return enemyForce.IsThereAnyMonster() && N5Inven.Static.gold >= N5Inven.Static.GetSpellCostFireball(currentStage)
-		&& playerScript.GetState() == N5UnitPlayer.ah.IDLE && enemyForce.GetState() == N5EnemyForce.k.ATTACK;
+		&& playerScript.GetState() == N5UnitPlayer.PLAYERSTATE.IDLE && enemyForce.GetState() == N5EnemyForce.k.ATTACK;
 	}	
 
 	//-------------------------------
@@ -1236,7 +1236,7 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
         // Both previous states start at END, which the live states never report here, so the first
         // pass always evaluates every button.
         N5EnemyForce.k preStateEnemy = N5EnemyForce.k.END;
-        N5UnitPlayer.ah preStatePlayer = N5UnitPlayer.ah.END;
+        N5UnitPlayer.PLAYERSTATE preStatePlayer = N5UnitPlayer.PLAYERSTATE.END;
 		while(true)
 		{
 			// The buttons are only recomputed after a gold change (needUpdateSkillButton) or a
@@ -1269,7 +1269,7 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 				}
 				// Buying and upgrading both require an idle player and an enemy force in a
 				// user-control state. Upgrading is also capped at maxLevelup.
-				bool canState = (playerScript.GetState() == N5UnitPlayer.ah.IDLE) && enemyForce.IsUserControlState();
+				bool canState = (playerScript.GetState() == N5UnitPlayer.PLAYERSTATE.IDLE) && enemyForce.IsUserControlState();
 
 				bool canBuy = canState && (N5Inven.Static.gold >= N5Inven.Static.GetBuyPrice(currentStage));
 				if(canBuy != buttonBuy.interactable)
@@ -1324,7 +1324,7 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 		if(inEnable)
 		{
 			// FLOW : 적이 다 뭍히기 전에 광고 보면 뭍하기 직후에 버튼 활성화
-			if (playerScript.GetState() == N5UnitPlayer.ah.IDLE)
+			if (playerScript.GetState() == N5UnitPlayer.PLAYERSTATE.IDLE)
 			{
 				buttonAd.interactable = true;
 				TweenEnableButton(buttonAd.gameObject, true, 1.025f);

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using NorionGuard;
+using PelvovelGuard;
 
 /// <summary>
 /// Player inventory of gold, player level and knights, with price and reward formulas. Static
@@ -135,7 +135,7 @@ public class N5Inven : MonoBehaviour
         float point = 0.0f;
         float averageMobLevel = N5Data.Static.GetAverageMobCountByStep(inStage, 10);
         
-        if (typeOfMob == N5UnitEnemyBase.Type.MOB)
+        if (typeOfMob == N5UnitEnemyBase.Type.NORMAL)
         {
             // Base 10 at mob level 5 gives 50 - 0.025 = 49.975, which rounds to 50.
             point = N5Config.Static.baseKillPoint * levelOfMob - levelOfMob * levelOfMob * 0.001f;

@@ -60,7 +60,7 @@ public class N5SceneManager : LsState<N5SceneManager.Scene>
         {
             // During play, the back key runs the newest close action, or opens pause if there is
             // none. Elsewhere, an empty stack quits the app.
-            if (N5GameMaster.Static && N5GameMaster.Static.GetState() == N5GameMaster.q.ON_GAME)
+            if (N5GameMaster.Static && N5GameMaster.Static.GetState() == N5GameMaster.State.ON_GAME)
             {
                 if (listCloseFunction.Count > 0)
                 {

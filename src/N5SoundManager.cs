@@ -81,13 +81,13 @@ public class N5SoundManager : MonoBehaviour {
 	}
 
 	void EVENT_PLAY_SOUND_BGM(SOUND_BGM inBGM) {
-		if((int)inBGM >= (int)SOUND_BGM.BGM01 && (int)inBGM < (int)SOUND_BGM.MAX) {
+		if((int)inBGM >= (int)SOUND_BGM.BGM_1 && (int)inBGM < (int)SOUND_BGM.MAX) {
 			arrayComponentBGM[(int)inBGM].Play();
 		}
 	}
 
 	void EVENT_STOP_SOUND_BGM(SOUND_BGM inBGM) {
-		if((int)inBGM >= (int)SOUND_BGM.BGM01 && (int)inBGM < (int)SOUND_BGM.MAX) {
+		if((int)inBGM >= (int)SOUND_BGM.BGM_1 && (int)inBGM < (int)SOUND_BGM.MAX) {
 			arrayComponentBGM[(int)inBGM].Stop();
 		}
 	}

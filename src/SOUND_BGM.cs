@@ -1,0 +1,5 @@
+public enum SOUND_BGM
+{
+	BGM_1,
+	MAX,
+}

@@ -1,0 +1,10 @@
+public enum SOUND_FX
+{
+	CATAPULT_FIRE,
+	SPELL_FIRE,
+	SPELL_THUNDER,
+	MOB_DEATH,
+	HIT,
+	COIN_GET,
+	MAX,
+}

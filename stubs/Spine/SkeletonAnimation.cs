@@ -1,0 +1,24 @@
+// Stand-in for Spine's Unity runtime: SkeletonAnimation plays one named animation of its
+// skeleton data; nothing is drawn, the playing time advances each frame.
+using UnityEngine;
+
+public class SkeletonAnimation : MonoBehaviour
+{
+    public SkeletonDataAsset skeletonDataAsset;
+    public string AnimationName;
+
+    float trackTime;
+
+    /// <summary>
+    /// Rebuilds the skeleton: the animation starts again from its beginning.
+    /// </summary>
+    public void Reset()
+    {
+        trackTime = 0f;
+    }
+
+    void Update()
+    {
+        trackTime += Time.deltaTime;
+    }
+}
