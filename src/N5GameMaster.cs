@@ -240,6 +240,8 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 		LsEventListener.Broadcast("EVENT_STOP_SOUND_BGM", new object[]{
 			SOUND_BGM.BGM_1
 		});
+		// The launcher lives under the kept pool; it goes with this scene so a reloaded scene gets its own.
+		Destroy(playerScript.gameObject);
 		Static = null;
 	}
 
