@@ -388,8 +388,8 @@ public class N5UnitPlayer : N5Unit<N5UnitPlayer.PLAYERSTATE> {
         animControl.SetTrigger("idle");
         fireDone = true;
         // Covers units that landed before firing finished, when the grounded handler skipped the
-        // move.
-        if (arrivedCount > 0) {
+        // move, and a shot at an empty field, where every unit counts as landed at once.
+        if (arrivedCount > 0 || enemyForce.IsThereAnyMonster() == false) {
             MoveToNextPosition();
         }
         if (enemyForce.IsThereAnyMonster() == true) {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -114,8 +113,7 @@ public class GameConsole
 
 	static string Argument(Button button)
 	{
-		FieldInfo calls = typeof(UnityEvent).GetField("m_PersistentCalls", BindingFlags.NonPublic | BindingFlags.Instance);
-		List<PersistentCall> list = (List<PersistentCall>)calls.GetValue(button.onClick);
+		List<PersistentCall> list = button.onClick.m_PersistentCalls;
 		return list.Count > 0 ? list[0].argument : null;
 	}
 

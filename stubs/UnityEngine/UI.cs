@@ -19,7 +19,7 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent
     {
-        [SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+        [SerializeField] internal List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
         [NonSerialized] List<UnityAction> m_Listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { m_Listeners.Add(call); }
