@@ -64,7 +64,6 @@ public class N5UnitPlayer : N5Unit<N5UnitPlayer.PLAYERSTATE> {
 
     #region for PUBLIC Functions
     public void StartGame() {
-        cameraMain = Camera.main;
         StopAllCoroutines();
         Goto(PLAYERSTATE.IDLE);
     }
