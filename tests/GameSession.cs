@@ -67,7 +67,7 @@ public class GameSession : IDisposable
 		return Do(Point("touch", from), Point("drag", to), Point("release", to), "wait " + seconds.ToString(CultureInfo.InvariantCulture));
 	}
 
-	static string Point(string command, Vector3 screen)
+	public static string Point(string command, Vector3 screen)
 	{
 		return string.Format(CultureInfo.InvariantCulture, "{0} {1:F0} {2:F0}", command, screen.x, screen.y);
 	}

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -51,12 +50,7 @@ static class Field
 
 	public static string At(string command, Vector3 world)
 	{
-		return Px(command, Camera.main.WorldToScreenPoint(world));
-	}
-
-	public static string Px(string command, Vector3 screen)
-	{
-		return string.Format(CultureInfo.InvariantCulture, "{0} {1:F0} {2:F0}", command, screen.x, screen.y);
+		return GameSession.Point(command, Camera.main.WorldToScreenPoint(world));
 	}
 
 	/// Where the harness starts an aim: just ahead of the launcher.
@@ -188,7 +182,7 @@ public class PlayFlowTests
 			Assert.Equal(Field.Cfg.maxGuideAngle, Vector3.Angle(Vector3.forward, player.guideLine.GetCurrentAimDirection()), 2);
 
 			Vector3 screen = Camera.main.WorldToScreenPoint(from + Vector3.forward * 10f);
-			game.Do(Field.Px("drag", screen), Field.Px("drag", screen + Vector3.right), "wait 1.2");
+			game.Do(GameSession.Point("drag", screen), GameSession.Point("drag", screen + Vector3.right), "wait 1.2");
 			Assert.Equal(N5UnitPlayer.PLAYERSTATE.AIM_LOCK, player.GetState());
 			Assert.Equal(Color.red, player.lineRenderer.material.color);
 			game.Do("drag " + OffGround, "release " + OffGround, "wait 0.5");
