@@ -169,6 +169,7 @@ public class LsObjectPool : MonoBehaviour
                 inObject.SetActive(false);
             }
 
+            inObject.transform.SetParent(dicTypeRoot[inType].transform);
             list.Add(inObject);
         }
     }

@@ -87,6 +87,7 @@ public class N5UIDialogPlay : MonoBehaviour {
 
 	public void ON_CLICK_CLOSE() {
 		N5SceneManager.Static.UnregisterClose(ON_CLICK_CLOSE);
+		N5GameMaster.Static.startRoot.SetActive(true);
 		Destroy(gameObject);
 	}
 

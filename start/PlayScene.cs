@@ -197,7 +197,7 @@ public static class PlayScene
 			"Buy knights and upgrade them with gold.", "Watch an ad for extra gold." };
 		gm.arrayTip = new GameObject[tips.Length];
 		for (int i = 0; i < tips.Length; i++)
-			Make.Label(gm.arrayTip[i] = Make.Off(Make.UI(gm.canvasTip, "tip" + (i + 1))), "label", tips[i]);
+			Make.Label(gm.arrayTip[i] = Make.Off(Make.UI(gm.canvasTip, "tip" + (i + 1))), "label", tips[i], 0f, 0f, 10028 + i);
 		Make.Label(Make.Btn(gm.canvasTip, gm, "ON_CLICK_TIP_CLOSE", 0f, -400f).gameObject, "label", "Close", 0f, 0f, 10021);
 		Make.Off(gm.canvasTip);
 

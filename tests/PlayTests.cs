@@ -154,7 +154,9 @@ public class PlayFlowTests
 			game.Do("click ON_CLICK_PAUSE", "click ON_CLICK_EXIT", "wait 1.5");
 			N5Application.Static.saveData.maxStage = 25;
 			int jump = 25 / Field.Cfg.stageIntervalPlayWithAd * Field.Cfg.stageIntervalPlayWithAd + 1;
-			game.Do("click ON_CLICK_START", "wait 1.6");
+			game.Do("click ON_CLICK_START", "wait 1.6", "click ON_CLICK_CLOSE");
+			Assert.True(gm.startRoot.activeSelf);
+			Assert.DoesNotContain("no active", game.Do("wait 0.1", "click ON_CLICK_START", "wait 1.6"));
 			N5UIDialogPlay dialog = EngineHost.AllLive().Select(go => go.GetComponent<N5UIDialogPlay>()).First(d => d);
 			Assert.Equal(N5GameMaster.State.IDLE, gm.GetState());
 			Assert.True(dialog.buttonPlayImmediately.interactable);
@@ -435,7 +437,7 @@ public class PlayFlowTests
 	}
 
 	[Fact]
-	public void SettingsShowMusicFromTableAndLanguageSelectReloadsPlayInKorean()
+	public void SettingsShowMusicFromTableLanguageSelectReloadsPlayInKoreanAndKillsStillPay()
 	{
 		using (var game = new GameSession("S2_Play"))
 		{
@@ -455,6 +457,25 @@ public class PlayFlowTests
 			Assert.True(Field.Gm.imagePromotionKor.gameObject.activeSelf);
 			Text start = EngineHost.Find("ON_CLICK_START").GetComponentInChildren<Text>();
 			Assert.Equal(N5Data.Static.GetString(10001), start.text);
+
+			game.Do("click ON_CLICK_PROMOTION_CLOSE", "click ON_CLICK_SETTING", "click ON_CLICK_SETTING_LOGOUT", "click ON_CLICK_SETTING_CLOSE", "click ON_CLICK_START", "wait 4");
+			for (int i = 0; i < 5; i++)
+			{
+				Assert.Equal(N5Data.Static.GetString(10028 + i), Field.Gm.arrayTip[i].GetComponentInChildren<Text>().text);
+				game.Do("click ON_CLICK_TIP_CLOSE", "wait 0.6");
+			}
+			N5UnitEnemyBase mob = Field.Monsters()[0];
+			mob.Damage(Field.Hp(mob));
+			LsEventListener.Broadcast("EVENT_END_OF_GAME");
+			Assert.DoesNotContain("[social] score", game.Do("wait 4.5"));
+			game.Do("click ON_CLICK_EXIT", "wait 1.5", "click ON_CLICK_SETTING", "click ON_CLICK_SETTING_LANGUAGE", "click ON_CLICK_LANGUAGE_SELECT ENGLISH", "wait 3.5", "click ON_CLICK_PROMOTION_CLOSE");
+			Field.StartAt(game, 1);
+			mob = Field.Monsters()[0];
+			long gold = Field.Inven.gold;
+			mob.Damage(Field.Hp(mob));
+			game.Do("wait 1");
+			Assert.Equal(gold + Field.KillPoint(1, false), Field.Inven.gold);
+			Assert.Single(EngineHost.AllLive(), go => go.GetComponent<N5UnitPlayer>());
 		}
 	}
 }

@@ -18,6 +18,7 @@ namespace GooglePlayGames
 
         public void SignOut()
         {
+            Social.Reset();
             EngineHost.Output.WriteLine("[social] signed out");
         }
     }
