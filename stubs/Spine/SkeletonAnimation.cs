@@ -1,5 +1,5 @@
 // Stand-in for Spine's Unity runtime: SkeletonAnimation plays one named animation of its
-// skeleton data; nothing is drawn, the playing time advances each frame.
+// skeleton data; nothing is drawn.
 using UnityEngine;
 
 public class SkeletonAnimation : MonoBehaviour
@@ -7,18 +7,10 @@ public class SkeletonAnimation : MonoBehaviour
     public SkeletonDataAsset skeletonDataAsset;
     public string AnimationName;
 
-    float trackTime;
-
     /// <summary>
     /// Rebuilds the skeleton: the animation starts again from its beginning.
     /// </summary>
     public void Reset()
     {
-        trackTime = 0f;
-    }
-
-    void Update()
-    {
-        trackTime += Time.deltaTime;
     }
 }

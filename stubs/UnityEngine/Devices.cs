@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         public float speed = 1f;
         public void SetTrigger(string name) { }
-        public void ResetTrigger(string name) { }
         public void Rebind() { }
     }
 
@@ -30,7 +29,6 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public bool playOnAwake = true;
-        public float volume = 1f;
         bool m_Playing, m_Paused;
         float m_End, m_Left;
 
@@ -161,8 +159,6 @@ namespace UnityEngine
     {
         Vector3[] m_Positions = new Vector3[2];
 
-        public int positionCount { get { return m_Positions.Length; } set { Array.Resize(ref m_Positions, value); } }
-        public void SetVertexCount(int count) { positionCount = count; }
         public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
         public Vector3 GetPosition(int index) { return m_Positions[index]; }
     }
@@ -209,9 +205,6 @@ namespace UnityEngine
         class LocalUser : ILocalUser
         {
             internal bool signedIn;
-            public bool authenticated { get { return signedIn; } }
-            public string userName { get { return "Local User"; } }
-            public string id { get { return "0"; } }
 
             public void Authenticate(Action<bool> callback)
             {
@@ -237,7 +230,7 @@ namespace UnityEngine
     }
 
     // Records what is set on an Intent; the activity prints the intent it is asked to start.
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         readonly string className;
         string action, type;
@@ -279,8 +272,6 @@ namespace UnityEngine
         {
             return action == null ? className : "{" + action + (type != null ? " " + type : "") + (extras.Count > 0 ? " " + string.Join(" ", extras) : "") + "}";
         }
-
-        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject
@@ -293,9 +284,6 @@ namespace UnityEngine.SocialPlatforms
 {
     public interface ILocalUser
     {
-        bool authenticated { get; }
-        string userName { get; }
-        string id { get; }
         void Authenticate(Action<bool> callback);
     }
 }

@@ -23,10 +23,7 @@ namespace UnityEngine
         public static float fixedDeltaTime = 0.02f;
 
         public static float deltaTime { get { return inFixed ? fixedDeltaTime : m_Delta; } }
-        public static float unscaledDeltaTime { get { return (float)frame; } }
         public static float time { get { return (float)(inFixed ? m_Fixed : m_Time); } }
-        public static float fixedTime { get { return (float)m_Fixed; } }
-        public static float unscaledTime { get { return (float)m_Unscaled; } }
         public static float realtimeSinceStartup { get { return (float)m_Unscaled; } }
         public static int frameCount { get { return m_Frames; } }
 
@@ -59,7 +56,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public Vector2 deltaPosition;
         public TouchPhase phase;
@@ -74,7 +70,6 @@ namespace UnityEngine
 
         public static int touchCount { get { return touch.HasValue ? 1 : 0; } }
         public static Touch[] touches { get { return touch.HasValue ? new[] { touch.Value } : new Touch[0]; } }
-        public static Touch GetTouch(int index) { return touches[index]; }
         public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
 
         internal static void EndFrame()
@@ -123,7 +118,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { EngineHost.Print("[log] " + (message ?? "Null")); }
-        public static void LogWarning(object message) { Log(message); }
         public static void LogError(object message) { Log(message); }
     }
 
@@ -132,7 +126,6 @@ namespace UnityEngine
         class Data
         {
             public Dictionary<string, int> ints = new Dictionary<string, int>();
-            public Dictionary<string, float> floats = new Dictionary<string, float>();
             public Dictionary<string, string> strings = new Dictionary<string, string>();
         }
 
@@ -164,18 +157,14 @@ namespace UnityEngine
         static void Remove(string key)
         {
             D.ints.Remove(key);
-            D.floats.Remove(key);
             D.strings.Remove(key);
         }
 
         public static int GetInt(string key, int defaultValue = 0) { int v; return D.ints.TryGetValue(key, out v) ? v : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { float v; return D.floats.TryGetValue(key, out v) ? v : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { string v; return D.strings.TryGetValue(key, out v) ? v : defaultValue; }
         public static void SetInt(string key, int value) { Remove(key); D.ints[key] = value; Write(); }
-        public static void SetFloat(string key, float value) { Remove(key); D.floats[key] = value; Write(); }
         public static void SetString(string key, string value) { Remove(key); D.strings[key] = value; Write(); }
-        public static bool HasKey(string key) { return D.ints.ContainsKey(key) || D.floats.ContainsKey(key) || D.strings.ContainsKey(key); }
-        public static void DeleteKey(string key) { Remove(key); Write(); }
+        public static bool HasKey(string key) { return D.ints.ContainsKey(key) || D.strings.ContainsKey(key); }
         public static void DeleteAll() { data = new Data(); Write(); }
         public static void Save() { Write(); }
     }
@@ -220,7 +209,6 @@ namespace UnityEngine
         public TextAsset() : this("") { }
         public TextAsset(string text) { m_Text = text; }
         public string text { get { return m_Text; } }
-        public byte[] bytes { get { return Encoding.UTF8.GetBytes(m_Text); } }
         public override string ToString() { return m_Text; }
     }
 
@@ -252,7 +240,7 @@ namespace UnityEngine
     }
 
     // Reads file:// URLs and paths, and http(s) from the local machine only; done on a later frame.
-    public class WWW : IDisposable
+    public class WWW
     {
         static readonly HttpClient client = new HttpClient();
         readonly int m_Frame;
@@ -286,9 +274,7 @@ namespace UnityEngine
 
         public string url { get; private set; }
         public bool isDone { get { return Time.frameCount > m_Frame; } }
-        public float progress { get { return isDone ? 1f : 0f; } }
         public string error { get { return m_Error; } }
-        public byte[] bytes { get { return m_Bytes; } }
         public string text { get { return new StreamReader(new MemoryStream(m_Bytes), Encoding.UTF8, true).ReadToEnd(); } }
 
         public Texture2D texture
@@ -304,8 +290,6 @@ namespace UnityEngine
         }
 
         int BigEndian(int at) { return m_Bytes[at] << 24 | m_Bytes[at + 1] << 16 | m_Bytes[at + 2] << 8 | m_Bytes[at + 3]; }
-
-        public void Dispose() { }
     }
 
     public class AsyncOperation : YieldInstruction
@@ -320,11 +304,6 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-    }
-
     public static class SceneManager
     {
         // The scene replaces the current one at the next frame boundary once activation is allowed.
@@ -334,7 +313,5 @@ namespace UnityEngine.SceneManagement
             EngineHost.loads.Add(op);
             return op;
         }
-
-        public static Scene GetActiveScene() { return new Scene { name = EngineHost.ActiveScene }; }
     }
 }

@@ -1,11 +1,10 @@
 // Stand-in for the Unity engine: Transform and RectTransform (local position, rotation and scale
 // composed with the parent's).
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Vector3 m_Pos;
         internal Quaternion m_Rot = Quaternion.identity;
@@ -53,9 +52,7 @@ namespace UnityEngine
         }
 
         public Vector3 localPosition { get { return m_Pos; } set { m_Pos = value; } }
-        public Quaternion localRotation { get { return m_Rot; } set { m_Rot = value; } }
         public Vector3 localScale { get { return m_Scale; } set { m_Scale = value; } }
-        public Vector3 localEulerAngles { get { return m_Rot.eulerAngles; } set { m_Rot = Quaternion.Euler(value); } }
 
         public Vector3 position
         {
@@ -88,9 +85,6 @@ namespace UnityEngine
             return Divide(Quaternion.Inverse(m_Rot) * (v - m_Pos), m_Scale);
         }
 
-        public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-        public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
-
         public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
         public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 
@@ -101,7 +95,6 @@ namespace UnityEngine
         }
 
         public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
 
         // Direct children by name; "a/b" walks down a path.
         public Transform Find(string name)
@@ -114,8 +107,6 @@ namespace UnityEngine
             }
             return t;
         }
-
-        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
     }
 
     public class RectTransform : Transform

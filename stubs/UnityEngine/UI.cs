@@ -24,17 +24,12 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) { m_Listeners.Add(call); }
         public void RemoveListener(UnityAction call) { m_Listeners.Remove(call); }
-        public void RemoveAllListeners() { m_Listeners.Clear(); }
 
         // What a scene file stores: call method (with an optional string argument) on target.
         public void AddPersistent(Object target, string method, string arg = null)
         {
             m_PersistentCalls.Add(new PersistentCall { target = target, methodName = method, argument = arg });
         }
-
-        public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
-        public Object GetPersistentTarget(int index) { return m_PersistentCalls[index].target; }
-        public string GetPersistentMethodName(int index) { return m_PersistentCalls[index].methodName; }
 
         public void Invoke()
         {
