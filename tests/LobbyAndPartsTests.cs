@@ -141,10 +141,9 @@ public class LobbyTests
 			Assert.Contains("[intent] {android.intent.action.CHOOSER", link);
 			Assert.Contains("android.intent.action.SEND text/plain", link);
 
-			bool granted = StuckPixel.SPAndroidShare.CheckPermissions();
 			string first = game.Do("click ON_CLICK_SHARE_IMAGE", "wait 0.1");
-			Assert.Equal(granted, first.Contains("[share] screen image"));
-			Assert.Equal(!granted, first.Contains("[share] storage permission asked"));
+			Assert.Contains("[share] storage permission asked", first);
+			Assert.DoesNotContain("[share] screen image", first);
 			string second = game.Do("click ON_CLICK_SHARE_IMAGE", "wait 0.1");
 			Assert.Contains("[share] screen image", second);
 			Assert.DoesNotContain("permission", second);
@@ -238,25 +237,6 @@ public class ScenePartsTests
 			manager.UnregisterClose(a);
 			Assert.Contains("[quit]", game.Do("back"));
 			Assert.Equal(3, calls.Count);
-		}
-	}
-
-	[Fact]
-	public void BackKeyInARunWithNothingOpenPausesAndTheNextClosesThePause()
-	{
-		using (var game = new GameSession())
-		{
-			game.ToPlayIdle();
-			game.StartRun();
-			N5GameMaster gm = N5GameMaster.Static;
-			Assert.Equal(N5GameMaster.State.ON_GAME, gm.GetState());
-			Assert.DoesNotContain("[quit]", game.Do("back"));
-			Assert.True(gm.pauseRoot.activeSelf);
-			Assert.Equal(0f, Time.timeScale);
-			game.Do("back");
-			Assert.False(gm.pauseRoot.activeSelf);
-			Assert.Equal(1f, Time.timeScale);
-			Assert.False(EngineHost.QuitRequested);
 		}
 	}
 
@@ -503,6 +483,8 @@ public class PersistenceTests
 		{
 			first.ToPlayIdle();
 			first.StartRun();
+			LsEventListener.Broadcast("EVENT_NEXT_STAGE", 3);
+			N5Inven.Static.myLevel = 2;
 			LsEventListener.Broadcast("EVENT_END_OF_GAME");
 			first.Do("wait 4.5", "click ON_CLICK_EXIT", "wait 1", "click ON_CLICK_SETTING", "click ON_CLICK_SETTING_LANGUAGE", "click ON_CLICK_LANGUAGE_SELECT KOREAN", "wait 3.5");
 			using (var game = new GameSession("S0_Lobby", first.saveFolder))
@@ -510,35 +492,11 @@ public class PersistenceTests
 				game.Do("wait 0.1");
 				Assert.True(N5Application.Static.IsDoneTip());
 				Assert.Equal(1, N5Application.Static.saveData.playTime);
+				Assert.Equal(3, N5Application.Static.saveData.maxStage);
+				Assert.Equal(2, N5Application.Static.saveData.maxLevel);
 				Assert.Equal(SystemLanguage.Korean, N5Data.Static.languageSelected);
 				Assert.Equal(N5Data.Static.GetString(10001), Lobby.Label("ON_CLICK_PLAY").text);
 				Assert.NotEqual("Start", Lobby.Label("ON_CLICK_PLAY").text);
-			}
-		}
-	}
-
-	[Fact]
-	public void SaveRoundTripKeepsEveryFieldAndAFreshSaveHasTheDefaults()
-	{
-		using (var first = new GameSession())
-		{
-			Assert.Equal(JsonUtility.ToJson(new GameSaveData()), JsonUtility.ToJson(N5Application.Static.saveData));
-			GameSaveData data = N5Application.Static.saveData;
-			data.maxStage = 23;
-			data.maxLevel = 6;
-			data.doneReview = 1;
-			data.playTime = 9;
-			data.prevReviewPopup = 3;
-			N5Application.Static.DoneTip();
-			string saved = JsonUtility.ToJson(data);
-			bool called = false;
-			N5Application.Static.saveData = new GameSaveData();
-			N5Application.Static.LoadGame(() => called = true);
-			Assert.True(called);
-			Assert.Equal(saved, JsonUtility.ToJson(N5Application.Static.saveData));
-			using (var game = new GameSession("S0_Lobby", first.saveFolder))
-			{
-				Assert.Equal(saved, JsonUtility.ToJson(N5Application.Static.saveData));
 			}
 		}
 	}

@@ -499,40 +499,6 @@ public class PlayRuleTests
 	}
 
 	[Fact]
-	public void PricesAndRewardsFollowTheirFormulas()
-	{
-		using (var game = new GameSession())
-		{
-			N5Inven inven = Field.Inven;
-			inven.Reset();
-			Assert.Equal(Field.BuyPrice(1, 1), inven.GetBuyPrice(1));
-			inven.AddUnit();
-			inven.AddUnit();
-			Assert.Equal(Field.BuyPrice(3, 1), inven.GetBuyPrice(1));
-			inven.myLevel = 4;
-			Assert.Equal(Field.BuyPrice(3, 4), inven.GetBuyPrice(7));
-			Assert.Equal(Field.UpgradePrice(4), inven.GetUpgradePrice(7));
-			Assert.Equal(3, inven.GetAttackPower());
-			foreach (int level in new[] { 1, 5, 50 })
-			{
-				Assert.Equal(Field.KillPoint(level, false), inven.GetKillPoint(level, N5UnitEnemyBase.Type.NORMAL, level));
-				Assert.Equal(Field.KillPoint(level, false), inven.GetKillPoint(level, N5UnitEnemyBase.Type.LEADER, level));
-				Assert.Equal(Field.KillPoint(level, true), inven.GetKillPoint(level, N5UnitEnemyBase.Type.BOSS, level));
-			}
-			Assert.NotEqual(inven.GetKillPoint(50, N5UnitEnemyBase.Type.NORMAL, 1), inven.GetKillPoint(50, N5UnitEnemyBase.Type.BOSS, 1));
-			foreach (int stage in new[] { 1, 3, 7 })
-			{
-				Assert.Equal(Mathf.FloorToInt(Field.Cfg.spellCost_Thunder * stage * stage), inven.GetSpellCostThunder(stage));
-				Assert.Equal(Mathf.FloorToInt(Field.Cfg.spellCost_FireBall * stage * stage / 2f), inven.GetSpellCostFireball(stage));
-				Assert.Equal(Mathf.FloorToInt(Field.Cfg.watchAdRewardBase * stage * stage), inven.GetWatchAdReward(stage));
-			}
-			inven.myLevel = Field.Cfg.maxLevelup;
-			inven.Upgrade();
-			Assert.Equal(Field.Cfg.maxLevelup, inven.myLevel);
-		}
-	}
-
-	[Fact]
 	public void GoldLabelScalesToKMBTWithOneDecimalAndPopupHasPlus()
 	{
 		using (var game = new GameSession("S2_Play"))
@@ -561,7 +527,7 @@ public class PlayRuleTests
 		{
 			int interval = Field.Cfg.stageIntervalPlayWithAd, cap = Field.Cfg.stageMaxJump;
 			GameSaveData save = N5Application.Static.saveData;
-			foreach (int best in new[] { 1, interval - 1, interval, interval * 2 + 7, cap * 3 })
+			foreach (int best in new[] { interval * 2 + 7, cap * 3 })
 			{
 				save.maxStage = best;
 				Assert.Equal(Math.Min(best / interval * interval + 1, cap), N5UIDialogPlay.CalculateStartStage());

@@ -25,5 +25,7 @@ namespace StuckPixel
         {
             EngineHost.Output.WriteLine("[share] screen image, title \"" + title + "\", text \"" + text + "\"");
         }
+
+        internal static void Reset() { permissionGranted = false; }
     }
 }

@@ -43,6 +43,7 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             Social.Reset();
+            StuckPixel.SPAndroidShare.Reset();
             PlayerPrefs.Load();
             hold = 0;
             QuitRequested = false;
