@@ -203,6 +203,8 @@ public class LsObjectPool : MonoBehaviour
         // 타입루트 오브젝트도 제거
         Destroy(dicTypeRoot[inType]);
         dicTypeRoot.Remove(inType);
+        dicObject.Remove(inType);
+        dicObjectActive.Remove(inType);
     }
 
     /// <summary>

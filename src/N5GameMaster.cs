@@ -145,6 +145,7 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 	private Vector3				originalLocalScaleLevel;
 
 	private Vector3				originalLocalScaleAttack;
+	private Vector3				originalLocalScaleHave;
 	private Vector3				originalLocalScaleBuyPrice;
 	private Vector3				originalLocalScaleUpgradePrice;
 	private Vector3				originalLocalScaleStage;
@@ -182,6 +183,7 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 		originalLocalScaleLevel = textLevel.transform.localScale;
 
 		originalLocalScaleAttack = textAttack.transform.localScale;
+		originalLocalScaleHave = textHave.transform.localScale;
 		originalLocalScaleBuyPrice = textBuyPrice.transform.localScale;
 		originalLocalScaleUpgradePrice = textUpgradePrice.transform.localScale;
 		originalLocalScaleStage = textStage.transform.localScale;
@@ -693,7 +695,6 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 			{
 				onPressed = true;
 				movePosition = touchInput.position;
-				positionDelata = movePosition - movePositionPrev;
 			}
 			if(touchInput.phase == TouchPhase.Ended)
 			{
@@ -701,6 +702,7 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 				enableAttack = true;
 				releasePosition = touchInput.position;
 			}
+			positionDelata = movePosition - movePositionPrev;
 		}
 		Vector3 direction = clickPosition - movePosition;
 
@@ -719,9 +721,8 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 		}
 		if(onPressed && aimStarted)
 		{
-			// positionDelata is only refreshed on a Moved phase, so while the finger is held still
-			// it keeps the last movement's value. A squared delta under 2 means a move of less
-			// than about 1.4 pixels.
+			// positionDelata is the finger's move since the last frame, zero while it is held
+			// still. A squared delta under 2 means a move of less than about 1.4 pixels.
 			if(positionDelata.sqrMagnitude < 2f)
 			{
 				lockAccum += Time.deltaTime;
@@ -912,7 +913,7 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 	{
 		yield return new WaitForSeconds(1f);
 		imageGameStart.gameObject.SetActive(true);
-		Hashtable hash_l = LsUtiliTween.AddHash_scale(null, imageGameOver.transform.localScale * 0.1f);
+		Hashtable hash_l = LsUtiliTween.AddHash_scale(null, imageGameStart.transform.localScale * 0.1f);
 		hash_l = LsUtiliTween.AddHash_time(hash_l, 0.5f);
 		hash_l = LsUtiliTween.AddHash_easetype(hash_l, iTween.EaseType.easeOutElastic);
 		iTween.ScaleFrom(imageGameStart.gameObject, hash_l);
@@ -1577,7 +1578,7 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 			PlayEffectTextScale(originalLocalScaleGold, textGold, 1.35f);
 			PlayEffectTextScale(originalLocalScaleBuyPrice, textBuyPrice, 1.5f);
 			PlayEffectTextScale(originalLocalScaleAttack, textAttack, 2.5f);
-			PlayEffectTextScale(originalLocalScaleAttack, textHave, 1.5f);
+			PlayEffectTextScale(originalLocalScaleHave, textHave, 1.5f);
 
 			LsEventListener.Broadcast("EVENT_REFRESH_UI");
 			needUpdateSkillButton = true;

@@ -207,7 +207,7 @@ public class N5GuideLine : LsState<N5GuideLine.aa>
 
             for (int aIndex = 0; aIndex < numberOfDot; ++aIndex)
             {
-                arrayTransformDot[aIndex].localScale = Vector3.one * Mathf.Lerp(minScale, minScale, arrayDistanceDot[aIndex] / lineLength);
+                arrayTransformDot[aIndex].localScale = Vector3.one * Mathf.Lerp(minScale, maxScale, arrayDistanceDot[aIndex] / lineLength);
                
                 // Each dot advances at dotSpeedPerSecond and wraps back to the start once past
                 // lineLength, which makes the dots appear to flow.

@@ -83,6 +83,10 @@ public class N5SoundManager : MonoBehaviour {
 	void EVENT_PLAY_SOUND_BGM(SOUND_BGM inBGM) {
 		if((int)inBGM >= (int)SOUND_BGM.BGM_1 && (int)inBGM < (int)SOUND_BGM.MAX) {
 			arrayComponentBGM[(int)inBGM].Play();
+			// With music off the track starts paused, so EnableMusic(true) resumes it.
+			if(enableMusic == false) {
+				arrayComponentBGM[(int)inBGM].Pause();
+			}
 		}
 	}
 

@@ -130,6 +130,7 @@ public class N5UnitEnemyBase : N5Unit<N5UnitEnemyBase.af>
         LsUtiliTween.RemoveTweenRecursive(this.gameObject);
 
         iTween.Stop(graphicRoot);
+        LsEventListener.RemoveListener(this);
     }
 
     // Use this for initialization
@@ -180,7 +181,10 @@ public class N5UnitEnemyBase : N5Unit<N5UnitEnemyBase.af>
     //---------------------------------------------------------------------
     protected void EVENT_END_OF_DEAD_CAMERA()
     {
-        SetNextState(af.DEAD);
+        if (m_State == af.DEAD_CAMERA)
+        {
+            SetNextState(af.DEAD);
+        }
     }
     //---------------------------------------------------------------------
     public void Damage(int inDamage, DamagedBy inBy = DamagedBy.NORMAL)

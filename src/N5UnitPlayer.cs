@@ -387,8 +387,9 @@ public class N5UnitPlayer : N5Unit<N5UnitPlayer.PLAYERSTATE> {
         animControl.SetTrigger("idle");
         fireDone = true;
         // Covers units that landed before firing finished, when the grounded handler skipped the
-        // move, and a shot at an empty field, where every unit counts as landed at once.
-        if (arrivedCount > 0 || enemyForce.IsThereAnyMonster() == false) {
+        // move (all of them, when unitReady is set and the count already went back to 0), and a
+        // shot at an empty field, where every unit counts as landed at once.
+        if (arrivedCount > 0 || unitReady || enemyForce.IsThereAnyMonster() == false) {
             MoveToNextPosition();
         }
         if (enemyForce.IsThereAnyMonster() == true) {
@@ -453,11 +454,13 @@ public class N5UnitPlayer : N5Unit<N5UnitPlayer.PLAYERSTATE> {
 				SetNextState(PLAYERSTATE.RETREAT);
             }
 			
-			// After 90 s every unit is forced grounded, and again on each later frame while still
-			// waiting.
+			// After 90 s every unit still in flight is forced grounded; landed units are already back
+			// in the pool, inactive.
 			if (accumTime > 90f) {
 				foreach (N5UnitMyBase aUnit in listUnitMine) {
-					EVENT_UNIT_GROUNDED(aUnit);
+					if (aUnit.gameObject.activeSelf) {
+						EVENT_UNIT_GROUNDED(aUnit);
+					}
 				}
 			}
 			yield return null;

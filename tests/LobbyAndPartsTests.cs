@@ -314,6 +314,7 @@ public class PoolTests
 			pool.Clear("MOB_BOSS");
 			game.Do("wait 0.02");
 			Assert.Null(EngineHost.Find("MOB_BOSS"));
+			Assert.Equal("MOB_BOSS", pool.Take("MOB_BOSS").transform.parent.name);
 
 			GameObject extra = EngineHost.Prefab("FX_EXTRA", root => root.SetActive(false));
 			EngineHost.RegisterResource("Prefab/FX_EXTRA", extra);

@@ -184,7 +184,7 @@ public class PlayFlowTests
 			Assert.Equal(Field.Cfg.maxGuideAngle, Vector3.Angle(Vector3.forward, player.guideLine.GetCurrentAimDirection()), 2);
 
 			Vector3 screen = Camera.main.WorldToScreenPoint(from + Vector3.forward * 10f);
-			game.Do(GameSession.Point("drag", screen), GameSession.Point("drag", screen + Vector3.right), "wait 1.2");
+			game.Do(GameSession.Point("drag", screen), "wait 1.2");
 			Assert.Equal(N5UnitPlayer.PLAYERSTATE.AIM_LOCK, player.GetState());
 			Assert.Equal(Color.red, player.lineRenderer.material.color);
 			game.Do("drag " + OffGround, "release " + OffGround, "wait 0.5");
@@ -217,6 +217,30 @@ public class PlayFlowTests
 			game.FireAt(Field.AimStart() + Vector3.forward * 10f);
 			Assert.All(rows, r => Assert.Equal(r.Value + 1, r.Key.tileZ));
 			Assert.Equal(N5EnemyForce.k.ATTACK, gm.enemyForce.GetState());
+
+			// A knight held in the air is forced down after 90 s: one more row, and the next turn
+			// still waits for both knights.
+			Field.Inven.AddUnit();
+			Func<Rigidbody> fireAndHoldOne = () =>
+			{
+				game.Do(Field.At("touch", Field.AimStart()), Field.At("drag", Field.AimStart() + Vector3.forward * 10f), Field.At("release", Field.AimStart() + Vector3.forward * 10f), "wait 0.15");
+				Rigidbody body = EngineHost.AllLive().Select(go => go.GetComponent<N5UnitMyBase>()).Last(k => k).GetComponent<Rigidbody>();
+				body.isKinematic = true;
+				return body;
+			};
+			Rigidbody held = fireAndHoldOne();
+			game.Do("wait 8");
+			Assert.All(rows, r => Assert.Equal(r.Value + 1, r.Key.tileZ));
+			game.Do("wait 85");
+			held.isKinematic = false;
+			Assert.All(rows, r => Assert.Equal(r.Value + 2, r.Key.tileZ));
+			Assert.Equal(N5UnitPlayer.PLAYERSTATE.IDLE, gm.playerScript.GetState());
+			held = fireAndHoldOne();
+			game.Do("wait 8");
+			Assert.All(rows, r => Assert.Equal(r.Value + 2, r.Key.tileZ));
+			held.isKinematic = false;
+			game.Do("wait 8");
+			Assert.All(rows, r => Assert.Equal(r.Value + 3, r.Key.tileZ));
 
 			int kills = Field.Monsters().Count;
 			game.Do(Field.At("touch", Field.AimStart()), Field.At("drag", Field.AimStart() + Vector3.forward * 10f), Field.At("release", Field.AimStart() + Vector3.forward * 10f));
@@ -450,7 +474,7 @@ public class PlayFlowTests
 			Assert.Equal(0, PlayerPrefs.GetInt("ENABLE_MUSIC", 1));
 			game.Do("click ON_CLICK_SETTING_LANGUAGE");
 			Assert.True(gm.canvasLanguage.activeSelf);
-			game.Do("click ON_CLICK_LANGUAGE_SELECT KOREAN", "wait 3.5");
+			Assert.Contains("[audio] pause BGM_1", game.Do("click ON_CLICK_LANGUAGE_SELECT KOREAN", "wait 3.5"));
 			Assert.Equal((int)SystemLanguage.Korean, PlayerPrefs.GetInt("LANGUAGE", 0));
 			Assert.NotSame(gm, Field.Gm);
 			Assert.Equal(SystemLanguage.Korean, N5Data.Static.languageSelected);
