@@ -23,7 +23,8 @@ public class N5SoundManager : MonoBehaviour {
 	public void EnableMusic(bool inEnable) {
 		enableMusic = inEnable;
 
-		// Saved as 1 or 0 under ENABLE_MUSIC. Pause and UnPause keep each track's position.
+		// Saved as 1 or 0 under ENABLE_MUSIC and read back in Awake. Pause and UnPause keep each
+		// track's position.
 		PlayerPrefs.SetInt("ENABLE_MUSIC", enableMusic ? 1 : 0);
 
 		foreach(AudioSource aSource in arrayComponentBGM) {
@@ -42,6 +43,7 @@ public class N5SoundManager : MonoBehaviour {
 
 	void Awake() {
 		Static = this;
+		enableMusic = PlayerPrefs.GetInt("ENABLE_MUSIC", 1) == 1;
 
 		LsEventListener.AddListener("EVENT_PLAY_SOUND_FX", this);
 		LsEventListener.AddListener("EVENT_PLAY_SOUND_BGM", this);

@@ -478,7 +478,7 @@ public class EffectsTests
 public class PersistenceTests
 {
 	[Fact]
-	public void TipsRunCountAndLanguageSurviveARestart()
+	public void TipsRunCountLanguageAndMusicSurviveARestart()
 	{
 		using (var first = new GameSession())
 		{
@@ -487,7 +487,7 @@ public class PersistenceTests
 			LsEventListener.Broadcast("EVENT_NEXT_STAGE", 3);
 			N5Inven.Static.myLevel = 2;
 			LsEventListener.Broadcast("EVENT_END_OF_GAME");
-			first.Do("wait 4.5", "click ON_CLICK_EXIT", "wait 1", "click ON_CLICK_SETTING", "click ON_CLICK_SETTING_LANGUAGE", "click ON_CLICK_LANGUAGE_SELECT KOREAN", "wait 3.5");
+			first.Do("wait 4.5", "click ON_CLICK_EXIT", "wait 1", "click ON_CLICK_SETTING", "click ON_CLICK_SETTING_MUSIC", "click ON_CLICK_SETTING_LANGUAGE", "click ON_CLICK_LANGUAGE_SELECT KOREAN", "wait 3.5");
 			using (var game = new GameSession("S0_Lobby", first.saveFolder))
 			{
 				game.Do("wait 0.1");
@@ -496,6 +496,7 @@ public class PersistenceTests
 				Assert.Equal(3, N5Application.Static.saveData.maxStage);
 				Assert.Equal(2, N5Application.Static.saveData.maxLevel);
 				Assert.Equal(SystemLanguage.Korean, N5Data.Static.languageSelected);
+				Assert.False(N5SoundManager.Static.IsEnableMusic());
 				Assert.Equal(N5Data.Static.GetString(10001), Lobby.Label("ON_CLICK_PLAY").text);
 				Assert.NotEqual("Start", Lobby.Label("ON_CLICK_PLAY").text);
 			}
