@@ -223,7 +223,7 @@ public class PlayFlowTests
 			Field.Inven.AddUnit();
 			Func<Rigidbody> fireAndHoldOne = () =>
 			{
-				game.Do(Field.At("touch", Field.AimStart()), Field.At("drag", Field.AimStart() + Vector3.forward * 10f), Field.At("release", Field.AimStart() + Vector3.forward * 10f), "wait 0.15");
+				game.FireAt(Field.AimStart() + Vector3.forward * 10f, 0.15f);
 				Rigidbody body = EngineHost.AllLive().Select(go => go.GetComponent<N5UnitMyBase>()).Last(k => k).GetComponent<Rigidbody>();
 				body.isKinematic = true;
 				return body;
