@@ -7,10 +7,10 @@ using System.Collections.Generic;
 /// ATTACK, advances every monster one row when the knights have landed, and starts the next stage
 /// when none is left.
 /// </summary>
-public class N5EnemyForce : LsState<N5EnemyForce.k> {
+public class N5EnemyForce : LsState<N5EnemyForce.State> {
 
 	//-------------------------------
-	public enum k
+	public enum State
 	{
 		READY,
 		/* no run, or the run is over */
@@ -66,7 +66,7 @@ public class N5EnemyForce : LsState<N5EnemyForce.k> {
 			LsObjectPool.Static.Return(aMob.gameObject);
 		}
 		listMonster.Clear();
-		SetNextState(k.READY);
+		SetNextState(State.READY);
 	}
 
 	//-------------------------------
@@ -75,13 +75,13 @@ public class N5EnemyForce : LsState<N5EnemyForce.k> {
 		StopAllCoroutines();
 		stage = N5SceneManager.Static.startStage;
 		SpawnWave();
-		Goto(k.ATTACK);
+		Goto(State.ATTACK);
 	}
 
 	//-------------------------------
 	public bool IsUserControlState()
 	{
-		return m_State == k.ATTACK;
+		return m_State == State.ATTACK;
 	}
 
 	public bool IsThereAnyMonster()
@@ -218,11 +218,11 @@ public class N5EnemyForce : LsState<N5EnemyForce.k> {
 	void EVENT_UNIT_ARRIVE_DONE()
 	{
 		// Only the landing that ends a shot counts; the state loop takes it on the next frame.
-		if(m_State != k.ATTACK)
+		if(m_State != State.ATTACK)
 		{
 			return;
 		}
-		SetNextState(IsThereAnyMonster() ? k.MOVE : k.CLEAR);
+		SetNextState(IsThereAnyMonster() ? State.MOVE : State.CLEAR);
 	}
 
 	//-------------------------------
@@ -244,7 +244,7 @@ public class N5EnemyForce : LsState<N5EnemyForce.k> {
 	IEnumerator ATTACK_STATE()
 	{
 		LsEventListener.Broadcast("EVENT_ENEMY_READY_DONE");
-		while(m_State == k.ATTACK)
+		while(m_State == State.ATTACK)
 		{
 			yield return null;
 		}
@@ -281,12 +281,12 @@ public class N5EnemyForce : LsState<N5EnemyForce.k> {
 		if(reachRampart)
 		{
 			// The run is over: no shot is awaited until the next Reset and StartGame.
-			SetNextState(k.READY);
+			SetNextState(State.READY);
 			LsEventListener.Broadcast("EVENT_END_OF_GAME");
 		}
 		else
 		{
-			Goto(k.ATTACK);
+			Goto(State.ATTACK);
 		}
 	}
 
@@ -301,6 +301,6 @@ public class N5EnemyForce : LsState<N5EnemyForce.k> {
 		stage++;
 		LsEventListener.Broadcast("EVENT_NEXT_STAGE", stage);
 		SpawnWave();
-		Goto(k.ATTACK);
+		Goto(State.ATTACK);
 	}
 }

@@ -707,7 +707,7 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 		Vector3 direction = clickPosition - movePosition;
 
 		// FLOW : process state
-		if(enemyForce.GetState() == N5EnemyForce.k.ATTACK && onPressed && aimStarted == false && playerScript.IsHitGround(movePosition))
+		if(enemyForce.GetState() == N5EnemyForce.State.ATTACK && onPressed && aimStarted == false && playerScript.IsHitGround(movePosition))
 		{
 			bool startResult = playerScript.StartAim(movePosition);
 			if (startResult)
@@ -1217,20 +1217,20 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 		// Thunder needs a living monster, enough gold, an idle player, an attacking enemy force
 		// and an unused stage charge.
 		return enemyForce.IsThereAnyMonster() && N5Inven.Static.gold >= N5Inven.Static.GetSpellCostThunder(currentStage)
-			&& playerScript.GetState() == N5UnitPlayer.PLAYERSTATE.IDLE && enemyForce.GetState() == N5EnemyForce.k.ATTACK && canPlayThunderStage;
+			&& playerScript.GetState() == N5UnitPlayer.PLAYERSTATE.IDLE && enemyForce.GetState() == N5EnemyForce.State.ATTACK && canPlayThunderStage;
 	}
 
 	//-------------------------------
 	bool CanSpellThunderState()
 	{
-		return playerScript.GetState() == N5UnitPlayer.PLAYERSTATE.IDLE && enemyForce.GetState() == N5EnemyForce.k.ATTACK;
+		return playerScript.GetState() == N5UnitPlayer.PLAYERSTATE.IDLE && enemyForce.GetState() == N5EnemyForce.State.ATTACK;
 	}
 
 	//-------------------------------
 	bool CanSpellFireball()
 	{
 		return enemyForce.IsThereAnyMonster() && N5Inven.Static.gold >= N5Inven.Static.GetSpellCostFireball(currentStage)
-		&& playerScript.GetState() == N5UnitPlayer.PLAYERSTATE.IDLE && enemyForce.GetState() == N5EnemyForce.k.ATTACK;
+		&& playerScript.GetState() == N5UnitPlayer.PLAYERSTATE.IDLE && enemyForce.GetState() == N5EnemyForce.State.ATTACK;
 	}	
 
 	//-------------------------------
@@ -1238,7 +1238,7 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 	{
         // Both previous states start at END, which the live states never report here, so the first
         // pass always evaluates every button.
-        N5EnemyForce.k preStateEnemy = N5EnemyForce.k.END;
+        N5EnemyForce.State preStateEnemy = N5EnemyForce.State.END;
         N5UnitPlayer.PLAYERSTATE preStatePlayer = N5UnitPlayer.PLAYERSTATE.END;
 		while(true)
 		{

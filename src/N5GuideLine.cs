@@ -6,9 +6,9 @@ using System.Collections;
 /// Aiming guide drawn as a row of dots that scroll along the aim direction and stop short of the
 /// first wall or enemy in the way.
 /// </summary>
-public class N5GuideLine : LsState<N5GuideLine.aa>
+public class N5GuideLine : LsState<N5GuideLine.State>
 {
-	public enum aa
+	public enum State
 	{
 		DISABLE,
 		AIMMING,
@@ -71,7 +71,7 @@ public class N5GuideLine : LsState<N5GuideLine.aa>
     void OnEnable()
     {
         StopAllCoroutines();
-        Goto(aa.DISABLE);
+        Goto(State.DISABLE);
     }
 	// Update is called once per frame
 	void Update () 
@@ -85,7 +85,7 @@ public class N5GuideLine : LsState<N5GuideLine.aa>
         // The origin is captured once per Aiming call, so the line does not follow the arrow while
         // aiming.
         startPosition = transformArrow.position;
-        SetNextState(aa.AIMMING);
+        SetNextState(State.AIMMING);
     }
 
 
@@ -128,7 +128,7 @@ public class N5GuideLine : LsState<N5GuideLine.aa>
         endObject.SetActive(false);
 
         // Dots stay hidden until another state is set.
-        while (m_State == aa.DISABLE)
+        while (m_State == State.DISABLE)
         {
             yield return null;
         }
@@ -148,7 +148,7 @@ public class N5GuideLine : LsState<N5GuideLine.aa>
 		}
 		endObject.SetActive(true);
         float sphereCastSize = N5Config.Static.unitRadius;
-        while (m_State == aa.AIMMING)
+        while (m_State == State.AIMMING)
         {
             RaycastHit hitData;
 

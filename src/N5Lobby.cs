@@ -6,9 +6,9 @@ using UnityEngine.UI;
 /// Lobby screen with best record, settings, language panel, promotion banner, sharing, and Google
 /// Play Games leaderboard and achievement buttons.
 /// </summary>
-public class N5Lobby : LsState<N5Lobby.ab>
+public class N5Lobby : LsState<N5Lobby.State>
 {
-    public enum ab
+    public enum State
     {
         READY,
         END,

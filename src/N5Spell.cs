@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class N5Spell : LsState<N5Spell.ae>
+public class N5Spell : LsState<N5Spell.State>
 {
 
-	public enum ae
+	public enum State
 	{
 		READY,
 		ACTIVE,
@@ -33,12 +33,12 @@ public class N5Spell : LsState<N5Spell.ae>
 			return;
 		// Stale state coroutines are stopped before entering READY.
 		StopAllCoroutines();
-		Goto(ae.READY);
+		Goto(State.READY);
 	}
 
 	public void Cancel()
 	{
-		SetNextState(ae.DEACTIVE);
+		SetNextState(State.DEACTIVE);
 	
 	}
 

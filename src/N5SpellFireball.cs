@@ -28,7 +28,7 @@ public class N5SpellFireball : N5Spell {
 	}
 	
 	IEnumerator READY_STATE() {
-		SetNextState(ae.ACTIVE);
+		SetNextState(State.ACTIVE);
 		NextState();
 		yield return null;
 	}
@@ -75,9 +75,9 @@ public class N5SpellFireball : N5Spell {
 		listMonsterTemp.Clear();
 		
 		float timeAccum = 0.0f;
-		while(m_State == ae.ACTIVE) {
+		while(m_State == State.ACTIVE) {
 			if(timeAccum > duration) {
-				SetNextState(ae.END);
+				SetNextState(State.END);
 				break;
 			}
 			timeAccum += Time.deltaTime;
@@ -93,7 +93,7 @@ public class N5SpellFireball : N5Spell {
 	}
 	
 	IEnumerator END_STATE() {
-		Goto(N5Spell.ae.DEACTIVE);
+		Goto(N5Spell.State.DEACTIVE);
 		yield return null;
 	}
 }

@@ -12,7 +12,7 @@ public class N5SpellThunder : N5Spell {
 	}
 	
 	IEnumerator READY_STATE() {
-		Goto(N5Spell.ae.ACTIVE);
+		Goto(N5Spell.State.ACTIVE);
 		yield return null;
 	}
 	
@@ -44,9 +44,9 @@ public class N5SpellThunder : N5Spell {
 
 		// ACTIVE is held for duration seconds after the damage, unless the state changes first.
 		float timeAccum = 0.0f;
-		while(m_State == ae.ACTIVE) {
+		while(m_State == State.ACTIVE) {
 			if(timeAccum > duration) {
-				SetNextState(ae.END);
+				SetNextState(State.END);
 				break;
 			} 
 			timeAccum += Time.deltaTime;
@@ -56,7 +56,7 @@ public class N5SpellThunder : N5Spell {
 	}
 	
 	IEnumerator END_STATE() {
-		Goto(N5Spell.ae.DEACTIVE);
+		Goto(N5Spell.State.DEACTIVE);
 		yield return null;
 	}
 }

@@ -46,7 +46,7 @@ public class N5UnitEnemy01 : N5UnitEnemyBase
     {
         AdjustAngleFromTileX();
         
-        while (m_State == af.READY)
+        while (m_State == State.READY)
         {
             yield return null;
         }
@@ -56,7 +56,7 @@ public class N5UnitEnemy01 : N5UnitEnemyBase
 
     IEnumerator ALIVE_STATE()
     {
-        while (m_State == af.ALIVE)
+        while (m_State == State.ALIVE)
         {
             yield return null;
         }
@@ -79,7 +79,7 @@ public class N5UnitEnemy01 : N5UnitEnemyBase
             fxControl.Stop();
         }
 
-        while (m_State == af.DEAD)
+        while (m_State == State.DEAD)
         {
             yield return null;
         }

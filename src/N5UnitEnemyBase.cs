@@ -3,9 +3,9 @@ using System.Collections;
 
 /// <summary>
 /// Shared enemy behaviour: health with HP text and bar, two damage numbers, hit squash, effects,
-/// and state coroutines named after the af values.
+/// and state coroutines named after the State values.
 /// </summary>
-public class N5UnitEnemyBase : N5Unit<N5UnitEnemyBase.af>
+public class N5UnitEnemyBase : N5Unit<N5UnitEnemyBase.State>
 {
     public enum Type
     {
@@ -26,7 +26,7 @@ public class N5UnitEnemyBase : N5Unit<N5UnitEnemyBase.af>
     /// <summary>
     /// EVENT_END_OF_DEAD_CAMERA moves a unit from DEAD_CAMERA on to DEAD.
     /// </summary>
-    public enum af
+    public enum State
     {
         READY,                  
         ALIVE,                
@@ -119,7 +119,7 @@ public class N5UnitEnemyBase : N5Unit<N5UnitEnemyBase.af>
         this.transform.localScale = scaleBackup;
         imageHP.fillAmount = 1f;
 
-        Goto(af.READY);
+        Goto(State.READY);
 
         // Subscribes to the event handled by EVENT_END_OF_DEAD_CAMERA below.
         LsEventListener.AddListener("EVENT_END_OF_DEAD_CAMERA", this);
@@ -181,9 +181,9 @@ public class N5UnitEnemyBase : N5Unit<N5UnitEnemyBase.af>
     //---------------------------------------------------------------------
     protected void EVENT_END_OF_DEAD_CAMERA()
     {
-        if (m_State == af.DEAD_CAMERA)
+        if (m_State == State.DEAD_CAMERA)
         {
-            SetNextState(af.DEAD);
+            SetNextState(State.DEAD);
         }
     }
     //---------------------------------------------------------------------
@@ -199,7 +199,7 @@ public class N5UnitEnemyBase : N5Unit<N5UnitEnemyBase.af>
             health = 0;
 
             textHP.enabled = false;
-            SetNextState(af.DEAD);
+            SetNextState(State.DEAD);
         }
 
         // Graphic starts at 92.5% and bounces back over 0.1s; for example, a scale of 2 becomes
@@ -275,7 +275,7 @@ public class N5UnitEnemyBase : N5Unit<N5UnitEnemyBase.af>
         // transform.
         Transform collideTransform = recentCollideObject ? recentCollideObject.transform : null;
         LsEventListener.Broadcast("EVENT_ACTION_DEAD_CAMERA", collideTransform, this.transform, damagedBy);
-        while (m_State == af.DEAD_CAMERA)
+        while (m_State == State.DEAD_CAMERA)
         {
             yield return null;
         }

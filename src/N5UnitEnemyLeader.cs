@@ -42,7 +42,7 @@ public class N5UnitEnemyLeader : N5UnitEnemyBase
     {
         AdjustAngleFromTileX();
         
-        while (m_State == af.READY)
+        while (m_State == State.READY)
         {
             yield return null;
         }
@@ -52,7 +52,7 @@ public class N5UnitEnemyLeader : N5UnitEnemyBase
 
     IEnumerator ALIVE_STATE()
     {
-        while (m_State == af.ALIVE)
+        while (m_State == State.ALIVE)
         {
             yield return null;
         }
@@ -72,7 +72,7 @@ public class N5UnitEnemyLeader : N5UnitEnemyBase
             fxControl.Stop();
         }
 
-        while (m_State == af.DEAD)
+        while (m_State == State.DEAD)
         {
             yield return null;
         }

@@ -216,7 +216,7 @@ public class PlayFlowTests
 			Dictionary<N5UnitEnemyBase, int> rows = Field.Monsters().ToDictionary(m => m, m => m.tileZ);
 			game.FireAt(Field.AimStart() + Vector3.forward * 10f);
 			Assert.All(rows, r => Assert.Equal(r.Value + 1, r.Key.tileZ));
-			Assert.Equal(N5EnemyForce.k.ATTACK, gm.enemyForce.GetState());
+			Assert.Equal(N5EnemyForce.State.ATTACK, gm.enemyForce.GetState());
 
 			// A knight held in the air is forced down after 90 s: one more row, and the next turn
 			// still waits for both knights.
@@ -597,7 +597,7 @@ public class PlayRuleTests
 			LsEventListener.Broadcast("EVENT_UNIT_ARRIVE_DONE");
 			game.Do("wait 3");
 			Assert.Equal(7, boss.tileZ);
-			Assert.Equal(N5EnemyForce.k.ATTACK, force.GetState());
+			Assert.Equal(N5EnemyForce.State.ATTACK, force.GetState());
 			Assert.Equal(N5GameMaster.State.ON_GAME, Field.Gm.GetState());
 			LsEventListener.Broadcast("EVENT_UNIT_ARRIVE_DONE");
 			game.Do("wait 1");
