@@ -79,7 +79,7 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 	Vector3						movePosition;
 	Vector3						movePositionPrev;
 	Vector3						releasePosition;
-	Vector3						positionDelata;
+	Vector3						positionDelta;
 
 
 	//=============================================
@@ -448,26 +448,26 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 		// The display picks the largest unit the value reaches and shows one decimal place. For
 		// example, 1,234,567 becomes "1.2M", 1,500 becomes "1.5K", and 999 stays "999". Zero and
 		// negative values are printed as they are.
-		long ten = gold / 1000;
-		long hundred = gold / 1000000;
-		long thounsand = gold / 1000000000;
-		long tenthousand = gold / 1000000000000;
-		if(tenthousand > 0)
+		long thousand = gold / 1000;
+		long million = gold / 1000000;
+		long billion = gold / 1000000000;
+		long trillion = gold / 1000000000000;
+		if(trillion > 0)
 		{
 			float value = gold / 1000000000000f;
 			textTarget.text = string.Format("{0:F1}T", value);
 		}
-		else if(thounsand > 0)
+		else if(billion > 0)
 		{
 			float value = gold / 1000000000f;
 			textTarget.text = string.Format("{0:F1}B", value);
 		}
-		else if(hundred > 0)
+		else if(million > 0)
 		{
 			float value = gold / 1000000f;
 			textTarget.text = string.Format("{0:F1}M", value);
 		}
-		else if(ten > 0)
+		else if(thousand > 0)
 		{
 			float value = gold / 1000f;
 			textTarget.text = string.Format("{0:F1}K", value);
@@ -531,10 +531,10 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
             textLevel.text = N5Inven.Static.myLevel.ToString();
         }
 		SetGoldWithScaling(N5Inven.Static.gold, textGold);
-		int upgradePriceCosh = N5Inven.Static.GetUpgradePrice(currentStage);
-		SetGoldWithScaling(upgradePriceCosh, textUpgradePrice);
-		int buyPriceCosh = N5Inven.Static.GetBuyPrice(currentStage);
-		SetGoldWithScaling(buyPriceCosh, textBuyPrice);
+		int upgradePrice = N5Inven.Static.GetUpgradePrice(currentStage);
+		SetGoldWithScaling(upgradePrice, textUpgradePrice);
+		int buyPrice = N5Inven.Static.GetBuyPrice(currentStage);
+		SetGoldWithScaling(buyPrice, textBuyPrice);
 	}
 
 	//-------------------------------
@@ -571,8 +571,8 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 		}
 
 		// FLOW : text size effect
-		int buyPriceCosh = N5Inven.Static.GetBuyPrice(currentStage);
-		SetGoldWithScaling(buyPriceCosh, textBuyPrice);
+		int buyPrice = N5Inven.Static.GetBuyPrice(currentStage);
+		SetGoldWithScaling(buyPrice, textBuyPrice);
 		SetGoldWithScaling(N5Inven.Static.GetSpellCostThunder(currentStage), textSkill1);
 
 		PlayEffectTextScale(originalLocalScaleStage, textStage, 1.35f);
@@ -702,7 +702,7 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 				enableAttack = true;
 				releasePosition = touchInput.position;
 			}
-			positionDelata = movePosition - movePositionPrev;
+			positionDelta = movePosition - movePositionPrev;
 		}
 		Vector3 direction = clickPosition - movePosition;
 
@@ -721,9 +721,9 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 		}
 		if(onPressed && aimStarted)
 		{
-			// positionDelata is the finger's move since the last frame, zero while it is held
+			// positionDelta is the finger's move since the last frame, zero while it is held
 			// still. A squared delta under 2 means a move of less than about 1.4 pixels.
-			if(positionDelata.sqrMagnitude < 2f)
+			if(positionDelta.sqrMagnitude < 2f)
 			{
 				lockAccum += Time.deltaTime;
 			}
@@ -1389,9 +1389,9 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 			yield return null;
 		}
 		// clear temp
-		foreach(GameObject aThorwMark in listFireballMarkTemp)
+		foreach(GameObject aThrowMark in listFireballMarkTemp)
 		{
-			LsObjectPool.Static.Return(aThorwMark);
+			LsObjectPool.Static.Return(aThrowMark);
 		}
 	}
 	
@@ -1479,8 +1479,8 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 	public void ON_CLICK_SETTING()
 	{
 		canvasSetting.SetActive(true);
-		bool statue = N5SoundManager.Static.IsEnableMusic();
-		if (statue)
+		bool isEnable = N5SoundManager.Static.IsEnableMusic();
+		if (isEnable)
 			textSettingMusic.text = N5Data.Static.GetString(10036); // on
 		else
 			textSettingMusic.text = N5Data.Static.GetString(10007); //"OFF"
@@ -1500,11 +1500,11 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 
 	public void ON_CLICK_SETTING_MUSIC()
 	{
-		bool statue = N5SoundManager.Static.IsEnableMusic();
-		N5SoundManager.Static.EnableMusic(!statue);
-		statue = N5SoundManager.Static.IsEnableMusic();
+		bool isEnable = N5SoundManager.Static.IsEnableMusic();
+		N5SoundManager.Static.EnableMusic(!isEnable);
+		isEnable = N5SoundManager.Static.IsEnableMusic();
 
-		if (statue)
+		if (isEnable)
 			textSettingMusic.text = N5Data.Static.GetString(10036); // on
 		else
 			textSettingMusic.text = N5Data.Static.GetString(10007);
@@ -1550,8 +1550,8 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 	public void ON_CLICK_Skill1()
 	{
 		N5SpellManager spellManager = (N5SpellManager)GetComponent<N5SpellManager>();
-		bool statue = CanSpellThunder() && spellManager.CanSpell(N5Spell.Type.THUNDER);
-		buttonThunderByGold.interactable = statue;
+		bool canSpell = CanSpellThunder() && spellManager.CanSpell(N5Spell.Type.THUNDER);
+		buttonThunderByGold.interactable = canSpell;
 		SpellThunder();
 	}
 	public void ON_CLICK_Skill2()

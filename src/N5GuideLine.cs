@@ -30,7 +30,7 @@ public class N5GuideLine : LsState<N5GuideLine.State>
     Transform[] arrayTransformDot;
     float[] arrayDistanceDot;
 
-    float dotDistanceBetweein;
+    float dotDistanceBetween;
 	int layerMask;
     private Vector3 startPosition;
     private Vector3 aimDirection;
@@ -57,7 +57,7 @@ public class N5GuideLine : LsState<N5GuideLine.State>
 
         // Starting gap between dots. With lineLength 20 and 10 dots, each dot starts 2 units after
         // the previous one.
-        dotDistanceBetweein = lineLength / numberOfDot;
+        dotDistanceBetween = lineLength / numberOfDot;
         // Only the wall and enemy layers stop the guide line.
         layerMask = 1 << LayerMask.NameToLayer("wall");
         layerMask |= 1 << (LayerMask.NameToLayer("enemy"));
@@ -106,8 +106,8 @@ public class N5GuideLine : LsState<N5GuideLine.State>
         
         // The tangent of the clamped angle is the sideways step per forward step of 1. For 45
         // degrees this gives (1, 0, 1), normalised to about (0.707, 0, 0.707).
-        float radian = Mathf.Tan(Mathf.Deg2Rad * inDegree);
-        aimDirection = new Vector3(radian, 0.0f, 1.0f);
+        float tangent = Mathf.Tan(Mathf.Deg2Rad * inDegree);
+        aimDirection = new Vector3(tangent, 0.0f, 1.0f);
         aimDirection = aimDirection.normalized;
     }
 
@@ -144,7 +144,7 @@ public class N5GuideLine : LsState<N5GuideLine.State>
 		for(int aIndex = 0; aIndex < numberOfDot; ++aIndex)
 		{
 			arrayTransformDot[aIndex].gameObject.SetActive(true);
-            arrayDistanceDot[aIndex] = aIndex * dotDistanceBetweein;
+            arrayDistanceDot[aIndex] = aIndex * dotDistanceBetween;
 		}
 		endObject.SetActive(true);
         float sphereCastSize = N5Config.Static.unitRadius;

@@ -13,8 +13,8 @@ public class N5SceneStarter : MonoBehaviour {
     {
         if (!N5Application.Static)
         {
-            GameObject objectGloabl = GameObject.Instantiate(prefabGlobal);
-            objectGloabl.name = "01.Global";
+            GameObject objectGlobal = GameObject.Instantiate(prefabGlobal);
+            objectGlobal.name = "01.Global";
         }
         Destroy(gameObject);
 

@@ -35,7 +35,7 @@ public class N5UnitEnemyBase : N5Unit<N5UnitEnemyBase.State>
         END
     }
 
-    const float constDemageSkipTime = 0.1f;
+    const float constDamageSkipTime = 0.1f;
 
     public Type typeMob;
 
@@ -65,7 +65,7 @@ public class N5UnitEnemyBase : N5Unit<N5UnitEnemyBase.State>
     /// Static, so the hit squash and hit sound are throttled across all enemies together.
     /// Simultaneous hits on several enemies give one sound per 0.1s.
     /// </summary>
-    static float prevDemageTime = 0;
+    static float prevDamageTime = 0;
 
     protected Animator animatorControl;
     protected Vector3 eulerAngleBackup;
@@ -204,14 +204,14 @@ public class N5UnitEnemyBase : N5Unit<N5UnitEnemyBase.State>
 
         // Graphic starts at 92.5% and bounces back over 0.1s; for example, a scale of 2 becomes
         // 1.85, then 2.
-        if (Time.realtimeSinceStartup - prevDemageTime > constDemageSkipTime)
+        if (Time.realtimeSinceStartup - prevDamageTime > constDamageSkipTime)
         {
-            TweenScale tween = TweenScale.Begin(graphicRoot, constDemageSkipTime, scaleBackupGraphic);
+            TweenScale tween = TweenScale.Begin(graphicRoot, constDamageSkipTime, scaleBackupGraphic);
             tween.from = scaleBackupGraphic * 0.925f;
             tween.method = UITweener.Method.BounceOut;
             
             LsEventListener.Broadcast("EVENT_PLAY_SOUND_FX", SOUND_FX.HIT);
-            prevDemageTime = Time.realtimeSinceStartup;
+            prevDamageTime = Time.realtimeSinceStartup;
         }
 
         animatorControl.SetTrigger("damage");

@@ -146,17 +146,17 @@ public class N5UnitMyBase : N5Unit<N5UnitMyBase.UNITSTATE> {
 
 				Vector3 velocityCurrent = rigidBodyCache.velocity;
 				Vector3 targetPosition = retreatTarget;
-				Vector3 directionDirection = targetPosition - transformCache.position;
-				directionDirection = directionDirection.normalized;
+				Vector3 directionToTarget = targetPosition - transformCache.position;
+				directionToTarget = directionToTarget.normalized;
 				// y is zeroed after normalizing, so the steering direction may be shorter than 1;
 				// only its direction is used.
-				directionDirection.y = 0f;
+				directionToTarget.y = 0f;
 				
-				if (directionDirection.sqrMagnitude > float.Epsilon) {
+				if (directionToTarget.sqrMagnitude > float.Epsilon) {
 					float velocityMagnitude = velocityCurrent.magnitude;
 					// Turns at most fixedDeltaTime*10 radians per step toward the target, e.g.
 					// 0.02 * 10 = 0.2 rad.
-					velocityCurrent = Vector3.RotateTowards(velocityNormalized, directionDirection,  Time.fixedDeltaTime*10f, 0f);
+					velocityCurrent = Vector3.RotateTowards(velocityNormalized, directionToTarget,  Time.fixedDeltaTime*10f, 0f);
 					// Retreat runs at 1.5 times the current speed regardless of the present speed.
 					var targetVelocity = velocityCurrent.normalized * speedCurrent * 1.5f;
 					rigidBodyCache.velocity = targetVelocity;
