@@ -86,7 +86,7 @@ public class LsObjectPool : MonoBehaviour
             dicObject.Add(inType, new List<GameObject>());
             dicObjectActive.Add(inType, new List<GameObject>());
 
-            GameObject rootGO = new GameObject(inType.ToString());
+            GameObject rootGO = new GameObject(inType);
             rootGO.transform.parent = transform;
             dicTypeRoot[inType] = rootGO;
         }

@@ -91,18 +91,6 @@ public class N5Data : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Average number of monsters a stage over inStep stages from inStage.
-	/// </summary>
-	public float GetAverageMobCountByStep(int inStage, int inStep) {
-		float sum = 0f;
-		for(int i = 0 ; i < inStep ; ++i) {
-			StageData data = GetStageData(inStage + i);
-			sum += data.normal + data.leader + data.boss;
-		}
-		return sum / inStep;
-	}
-
-	/// <summary>
 	/// Gold a run starting at inStage begins with: the kill points of every monster of the stages
 	/// before it, each monster at the level of its stage.
 	/// </summary>

@@ -293,11 +293,10 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 		}
 		if(N5Application.Static)
 		{
-			bool occurNewRecord = false;
 			GameSaveData saveData = N5Application.Static.saveData;
 			// The comparison and SetResult must use the stored best before it is overwritten
 			// below. Otherwise the new-record flag and the shown old best would be wrong.
-			occurNewRecord = (currentStage > saveData.maxStage);
+			bool occurNewRecord = currentStage > saveData.maxStage;
 			resultRoot.SetActive(true);
 			// best result
 			N5UIPopupResult resultScript = resultRoot.GetComponent<N5UIPopupResult>();
@@ -410,14 +409,13 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 	//-------------------------------
 	void FlyGold(int inGold, Vector3 fromPosition, bool isBig, bool needGoldPlus)
 	{
-		int killPoint = inGold;
 		GameObject flyobject = LsObjectPool.Static.Take("SCORE_N");
 		flyobject.SetActive(true);
 		flyobject.transform.SetParent(scoreRoot, false);
 		N5UIScore uiScore = flyobject.GetComponent<N5UIScore>();
 		Vector3 fromMobPos = LsUtil.CameraRayIntersectFromWorld(Camera.main, gameRoot.transform, fromPosition);
 		flyobject.transform.position = fromMobPos;
-		uiScore.FlyTo(killPoint, fromMobPos, transformGold.position, isBig, needGoldPlus, 0.85f);
+		uiScore.FlyTo(inGold, fromMobPos, transformGold.position, isBig, needGoldPlus, 0.85f);
 	}
 	
 
@@ -1549,7 +1547,6 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 	//-------------------------------
 	public void ON_CLICK_Skill1()
 	{
-		N5SpellManager spellManager = (N5SpellManager)GetComponent<N5SpellManager>();
 		bool canSpell = CanSpellThunder() && spellManager.CanSpell(N5Spell.Type.THUNDER);
 		buttonThunderByGold.interactable = canSpell;
 		SpellThunder();
@@ -1584,9 +1581,6 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 			needUpdateSkillButton = true;
 
 			//------------------
-			// FLOW : caculate button position
-			Vector3 buttonPosition = buttonBuy.transform.position;
-
 			// FLOW : make digit effect with caculated start position
 			GameObject digitObject = LsObjectPool.Static.Take("AD_DIGIT");
 			digitObject.SetActive(true);
@@ -1620,9 +1614,6 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 			needUpdateSkillButton = true;
 
 			//------------------
-			// FLOW : caculate button position
-			Vector3 buttonPosition = buttonUpgrade.transform.position;
-			
 			// FLOW : make digit effect with caculated start position
 			GameObject digitObject = LsObjectPool.Static.Take("AD_DIGIT");
 			digitObject.SetActive(true);

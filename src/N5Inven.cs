@@ -104,14 +104,12 @@ public class N5Inven : MonoBehaviour
 
     public int GetUpgradePrice(int inStage)
     {
-        float averageMobLevel = N5Data.Static.GetAverageMobCountByStep(inStage, 10);
         // The price grows with the square of the level, so level 3 costs 9 times unitPriceUpgrade.
         return Mathf.RoundToInt(N5Config.Static.unitPriceUpgrade * Static.myLevel * Static.myLevel);
     }
 
     public int GetBuyPrice(int inStage)
     {
-        float averageMobLevel = N5Data.Static.GetAverageMobCountByStep(inStage, 10);
 
         
         float myCost = Static.myLevel <= 1 ? 1.0f 
@@ -133,7 +131,6 @@ public class N5Inven : MonoBehaviour
     public int GetKillPoint(int levelOfMob, N5UnitEnemyBase.Type typeOfMob, int inStage)
     {  
         float point = 0.0f;
-        float averageMobLevel = N5Data.Static.GetAverageMobCountByStep(inStage, 10);
         
         if (typeOfMob == N5UnitEnemyBase.Type.NORMAL)
         {
@@ -156,14 +153,12 @@ public class N5Inven : MonoBehaviour
 
 	public int GetSpellCostThunder(int inStage)
 	{
-        float averageMobLevel = N5Data.Static.GetAverageMobCountByStep(inStage, 10);
         return Mathf.FloorToInt( N5Config.Static.spellCost_Thunder * inStage * inStage);
         
 	}
 
     public int GetWatchAdReward(int inStage)
     {
-        float averageMobLevel = N5Data.Static.GetAverageMobCountByStep(inStage, 10);
         return Mathf.FloorToInt(N5Config.Static.watchAdRewardBase * inStage * inStage);
     }
 

@@ -65,10 +65,9 @@ public class N5SkeletonAnimator : MonoBehaviour
                     aAnimation.gameObject.SetActive(true);
                 }
 
-                float durationTime = 0.0f;
                 // The longest animation in the set decides when all of them are hidden together.
                 Spine.SkeletonData aData = aAnimation.skeletonDataAsset.GetSkeletonData(true);
-                durationTime = aData.FindAnimation(aAnimation.AnimationName).duration;
+                float durationTime = aData.FindAnimation(aAnimation.AnimationName).duration;
                 if (durationTime > maxTime)
                 {
                     maxTime = durationTime;

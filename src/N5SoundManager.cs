@@ -75,7 +75,7 @@ public class N5SoundManager : MonoBehaviour {
 	void EVENT_PLAY_SOUND_FX(SOUND_FX inFx) {
 		// Values outside CATAPULT_FIRE..MAX are ignored. arrayFx must hold at least MAX clips or
 		// the index throws.
-		if((int)inFx >= (int)SOUND_FX.CATAPULT_FIRE && (int)inFx < (int)SOUND_FX.MAX) {
+		if(inFx >= SOUND_FX.CATAPULT_FIRE && inFx < SOUND_FX.MAX) {
 			// Stopping first restarts an effect that is already playing from its start.
 			arrayComponentFx[(int)inFx].Stop();
 			arrayComponentFx[(int)inFx].Play();
@@ -83,7 +83,7 @@ public class N5SoundManager : MonoBehaviour {
 	}
 
 	void EVENT_PLAY_SOUND_BGM(SOUND_BGM inBGM) {
-		if((int)inBGM >= (int)SOUND_BGM.BGM_1 && (int)inBGM < (int)SOUND_BGM.MAX) {
+		if(inBGM >= SOUND_BGM.BGM_1 && inBGM < SOUND_BGM.MAX) {
 			arrayComponentBGM[(int)inBGM].Play();
 			// With music off the track starts paused, so EnableMusic(true) resumes it.
 			if(enableMusic == false) {
@@ -93,7 +93,7 @@ public class N5SoundManager : MonoBehaviour {
 	}
 
 	void EVENT_STOP_SOUND_BGM(SOUND_BGM inBGM) {
-		if((int)inBGM >= (int)SOUND_BGM.BGM_1 && (int)inBGM < (int)SOUND_BGM.MAX) {
+		if(inBGM >= SOUND_BGM.BGM_1 && inBGM < SOUND_BGM.MAX) {
 			arrayComponentBGM[(int)inBGM].Stop();
 		}
 	}

@@ -28,12 +28,12 @@ public class N5SpellThunder : N5Spell {
 
 		enemyForce.PlayFxAll(N5FxControl.Type.THUNDER);
 		LsEventListener.Broadcast("EVENT_PLAY_SOUND_FX", SOUND_FX.SPELL_THUNDER);
-		yield return new WaitForSeconds((delayDamage * 0.35f));
+		yield return new WaitForSeconds(delayDamage * 0.35f);
 
 		Vector3 electricSpawnPosition = enemyForce.leftTop.position + new Vector3(12.0f, 1.0f, -18.0f);
 		N5FxControl.PlayOnce("CFX_ElectricGround", electricSpawnPosition, 2.0f);
 
-		yield return new WaitForSeconds((delayDamage * 0.5f));
+		yield return new WaitForSeconds(delayDamage * 0.5f);
 
 		// The damage is a percentage of the current level. The +0.01 lifts exact halves, which
 		// RoundToInt would round to even: 50% of level 5 gives 2.51, which rounds to 3. The result

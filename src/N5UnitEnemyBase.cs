@@ -218,7 +218,7 @@ public class N5UnitEnemyBase : N5Unit<N5UnitEnemyBase.State>
 
         textHP.text = "" + health;
         // Fill is current health over starting health, for example 30 of 40 gives 0.75.
-        imageHP.fillAmount = (float)(health) / (float)healthBackup;
+        imageHP.fillAmount = (float)health / healthBackup;
     }
 
     /// <summary>
@@ -228,7 +228,7 @@ public class N5UnitEnemyBase : N5Unit<N5UnitEnemyBase.State>
     {
         health = inHealth;
         textHP.text = "" + inHealth;
-        imageHP.fillAmount = (float)(inHealth) / (float)healthBackup;
+        imageHP.fillAmount = (float)inHealth / healthBackup;
     }
 
     public void SetLevel(int inLevel)

@@ -144,19 +144,16 @@ public class N5UnitMyBase : N5Unit<N5UnitMyBase.UNITSTATE> {
 				Quaternion rotationCurrent = Quaternion.LookRotation(velocityNormalized, Vector3.up);
 				rigidBodyCache.rotation = Quaternion.Slerp(rigidBodyCache.rotation, rotationCurrent, Time.fixedDeltaTime*20);
 
-				Vector3 velocityCurrent = rigidBodyCache.velocity;
-				Vector3 targetPosition = retreatTarget;
-				Vector3 directionToTarget = targetPosition - transformCache.position;
+				Vector3 directionToTarget = retreatTarget - transformCache.position;
 				directionToTarget = directionToTarget.normalized;
 				// y is zeroed after normalizing, so the steering direction may be shorter than 1;
 				// only its direction is used.
 				directionToTarget.y = 0f;
 				
 				if (directionToTarget.sqrMagnitude > float.Epsilon) {
-					float velocityMagnitude = velocityCurrent.magnitude;
 					// Turns at most fixedDeltaTime*10 radians per step toward the target, e.g.
 					// 0.02 * 10 = 0.2 rad.
-					velocityCurrent = Vector3.RotateTowards(velocityNormalized, directionToTarget,  Time.fixedDeltaTime*10f, 0f);
+					Vector3 velocityCurrent = Vector3.RotateTowards(velocityNormalized, directionToTarget,  Time.fixedDeltaTime*10f, 0f);
 					// Retreat runs at 1.5 times the current speed regardless of the present speed.
 					var targetVelocity = velocityCurrent.normalized * speedCurrent * 1.5f;
 					rigidBodyCache.velocity = targetVelocity;
