@@ -639,8 +639,8 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 				buttonAd.interactable = true;
 				TweenEnableButton(buttonAd.gameObject, true, 1.025f);
 				// FLOW : reser image color
-				textAdWatchReward.color = new Color(1f, 1f, 1f, 1f);
-				imageAdWatchRewardBG.color = new Color(1f, 1f, 1f, 1f);
+				textAdWatchReward.color = Color.white;
+				imageAdWatchRewardBG.color = Color.white;
 			}
 		}
 		if(inState == N5UnitPlayer.PLAYERSTATE.AIM)
