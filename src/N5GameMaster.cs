@@ -911,10 +911,10 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 	{
 		yield return new WaitForSeconds(1f);
 		imageGameStart.gameObject.SetActive(true);
-		Hashtable hash_l = LsUtiliTween.AddHash_scale(null, imageGameStart.transform.localScale * 0.1f);
-		hash_l = LsUtiliTween.AddHash_time(hash_l, 0.5f);
-		hash_l = LsUtiliTween.AddHash_easetype(hash_l, iTween.EaseType.easeOutElastic);
-		iTween.ScaleFrom(imageGameStart.gameObject, hash_l);
+		Hashtable hash_scale = LsUtiliTween.AddHash_scale(null, imageGameStart.transform.localScale * 0.1f);
+		hash_scale = LsUtiliTween.AddHash_time(hash_scale, 0.5f);
+		hash_scale = LsUtiliTween.AddHash_easetype(hash_scale, iTween.EaseType.easeOutElastic);
+		iTween.ScaleFrom(imageGameStart.gameObject, hash_scale);
 		yield return new WaitForSeconds(1f);
 		LsAdHelper.Static.HideBanner();
 		LsUIFadein uiFadeStart = imageGameStart.GetComponent<LsUIFadein>();
@@ -1014,10 +1014,10 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 			LsEventListener.Broadcast("EVENT_STOP_SOUND_BGM", new object[]{
 				SOUND_BGM.BGM_1
 			});
-			Hashtable hash_l = LsUtiliTween.AddHash_scale(null, imageGameOver.transform.localScale * 0.1f);
-			hash_l = LsUtiliTween.AddHash_time(hash_l, 0.5f);
-			hash_l = LsUtiliTween.AddHash_easetype(hash_l, iTween.EaseType.easeOutElastic);
-			iTween.ScaleFrom(imageGameOver.gameObject, hash_l);
+			Hashtable hash_scale = LsUtiliTween.AddHash_scale(null, imageGameOver.transform.localScale * 0.1f);
+			hash_scale = LsUtiliTween.AddHash_time(hash_scale, 0.5f);
+			hash_scale = LsUtiliTween.AddHash_easetype(hash_scale, iTween.EaseType.easeOutElastic);
+			iTween.ScaleFrom(imageGameOver.gameObject, hash_scale);
 			// Clearing before emitting restarts the smoke from empty on every game over.
 			ParticleEmitter [] arrayEmitter = objectSmokeRoot.GetComponentsInChildren<ParticleEmitter>();
 			foreach(ParticleEmitter aEmitter in arrayEmitter)
@@ -1067,10 +1067,10 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 		// not from the current one.
 		inText.transform.localScale = originScale;
 		
-		Hashtable hash_l = LsUtiliTween.AddHash_y(null, originScale.y * targetScale );
-		hash_l = LsUtiliTween.AddHash_time(hash_l, 0.35f);
-		hash_l = LsUtiliTween.AddHash_easetype(hash_l, iTween.EaseType.easeOutBounce);
-		iTween.ScaleFrom(inText.gameObject, hash_l); 
+		Hashtable hash_scale = LsUtiliTween.AddHash_y(null, originScale.y * targetScale );
+		hash_scale = LsUtiliTween.AddHash_time(hash_scale, 0.35f);
+		hash_scale = LsUtiliTween.AddHash_easetype(hash_scale, iTween.EaseType.easeOutBounce);
+		iTween.ScaleFrom(inText.gameObject, hash_scale); 
 	}
 
 	//-------------------------------
@@ -1147,10 +1147,10 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 		}
 
 		// FLOW : 2. scale animation
-		Hashtable hash_l = LsUtiliTween.AddHash_scale(null, originalLocalScaleAlert * 0.1f);
-		hash_l = LsUtiliTween.AddHash_time(hash_l, 0.5f);
-		hash_l = LsUtiliTween.AddHash_easetype(hash_l, iTween.EaseType.easeOutElastic);
-		iTween.ScaleFrom(imageMsg.gameObject, hash_l);
+		Hashtable hash_scale = LsUtiliTween.AddHash_scale(null, originalLocalScaleAlert * 0.1f);
+		hash_scale = LsUtiliTween.AddHash_time(hash_scale, 0.5f);
+		hash_scale = LsUtiliTween.AddHash_easetype(hash_scale, iTween.EaseType.easeOutElastic);
+		iTween.ScaleFrom(imageMsg.gameObject, hash_scale);
 
 		// FLOW : 3. keep duration
 		yield return new WaitForSeconds(inDuration);
@@ -1176,10 +1176,10 @@ public class N5GameMaster : LsState <N5GameMaster.State> {
 		imageMsg.gameObject.SetActive(true);
 
 		// FLOW : 1. scale animation
-		Hashtable hash_l = LsUtiliTween.AddHash_scale(null, originalLocalScaleAlert * 0.1f);
-		hash_l = LsUtiliTween.AddHash_time(hash_l, 0.5f);
-		hash_l = LsUtiliTween.AddHash_easetype(hash_l, iTween.EaseType.easeOutElastic);
-		iTween.ScaleFrom(imageMsg.gameObject, hash_l);
+		Hashtable hash_scale = LsUtiliTween.AddHash_scale(null, originalLocalScaleAlert * 0.1f);
+		hash_scale = LsUtiliTween.AddHash_time(hash_scale, 0.5f);
+		hash_scale = LsUtiliTween.AddHash_easetype(hash_scale, iTween.EaseType.easeOutElastic);
+		iTween.ScaleFrom(imageMsg.gameObject, hash_scale);
 
 		// FLOW : 2. blink effect
 		Color imageColorBackup = imageMsg.color;

@@ -42,12 +42,12 @@ public class N5UIDialogPlay : MonoBehaviour {
 		textPlayWithAd.text = N5Data.Static.GetString(10033);
 		yield return new WaitForSeconds(0.5f);
 
-		bool buttonInteracterble = false;
+		bool buttonInteractable = false;
 		while(true) {
 			if(CalculateStartStage() > N5Config.Static.stageIntervalPlayWithAd) {
 				buttonPlayWithAd.interactable = LsAdHelper.Static.IsThereAds();
 
-				if(buttonInteracterble == false && buttonPlayWithAd.interactable == true) {
+				if(buttonInteractable == false && buttonPlayWithAd.interactable == true) {
 					buttonPlayWithAd.transform.localScale = Vector3.one * 1.25f;
 					TweenScale rTweenScale = TweenScale.Begin(buttonPlayWithAd.gameObject, 0.25f, Vector3.one);
 					rTweenScale.method = UITweener.Method.BounceIn;
@@ -59,7 +59,7 @@ public class N5UIDialogPlay : MonoBehaviour {
 				}
 			}
 
-			buttonInteracterble = buttonPlayWithAd.interactable;
+			buttonInteractable = buttonPlayWithAd.interactable;
 			yield return new WaitForSeconds(1.0f);
 		}
 	}
